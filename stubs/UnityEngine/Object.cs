@@ -73,13 +73,9 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        // Blank: a placeholder holds no pixels, so its size is not kept.
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
-
-        public int width { get; private set; }
-        public int height { get; private set; }
     }
 }
