@@ -17,7 +17,7 @@ namespace TicTacToe.Tests
         // Clicks the middle of each box, given as row * 3 + column, and returns the frame drawn after the last click.
         private string Click(params int[] boxes)
         {
-            var frame = Frame();
+            string frame = null;
             foreach (var box in boxes)
             {
                 Program.Pass(game, TextWriter.Null, (250 + box % 3 * 150, 150 + box / 3 * 150));
