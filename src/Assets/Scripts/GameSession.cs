@@ -14,23 +14,23 @@ namespace TicTacToe
         public delegate void StateChangedDelegate(GameState newState);
 
         private GameSession.HouseState[] board;
-        private GameSession.StateChangedDelegate d;
+        private GameSession.StateChangedDelegate stateChanged;
 
         public GameSession(GameSession.StateChangedDelegate stateChanged)
         {
-            d = stateChanged;
+            this.stateChanged = stateChanged;
             board = new GameSession.HouseState[9];
 
             StartGame();
-            d(State); // на начало игры нужно оповестить о стартовом состоянии
+            this.stateChanged(State); // на начало игры нужно оповестить о стартовом состоянии
         }
 
         public event GameSession.StateChangedDelegate StateChanged
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { d += value; }
+            add { stateChanged += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { d -= value; }
+            remove { stateChanged -= value; }
         }
 
         public GameSession.GameState State { get; private set; }
@@ -83,9 +83,9 @@ namespace TicTacToe
                             }
                     }
                     AdvanceGameState();
-                    if(d != null)
+                    if(stateChanged != null)
                     {
-                        d(State); // после хода нужно оповестить об изменении состояний
+                        stateChanged(State); // после хода нужно оповестить об изменении состояний
                     }
                 }
             }
