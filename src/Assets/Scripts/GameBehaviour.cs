@@ -215,7 +215,7 @@ namespace TicTacToe
             if (GUI.Button(restartButtonRect, "Restart"))
             {
                 session = new GameSession(HandleStateChanged);
-                for (int i = 0; i < 9; i++)
+                for (int i = 0; i < boxes.Length; i++)
                 {
                     boxes[i].Reset();
                 }

@@ -152,7 +152,7 @@ namespace TicTacToe
             }
 
             bool isAllUsed = true;
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < board.Length; i++)
             {
                 if (board[i] == GameSession.HouseState.Empty)
                 {
