@@ -55,8 +55,7 @@ namespace TicTacToe
             {
                 for (int column = 0; column < 3; column++)
                 {
-                    var boxIx = row * 3 + column;
-                    boxes[boxIx] = new Box(new Rect(offsetWidth + (column * boxSize), offsetHeight + (row * boxSize), boxSize, boxSize));
+                    boxes[row * 3 + column] = new Box(new Rect(offsetWidth + (column * boxSize), offsetHeight + (row * boxSize), boxSize, boxSize));
                 }
             }            
         }
@@ -163,14 +162,12 @@ namespace TicTacToe
 
         private Rect BoxRect(int row, int column)
         {
-            var ix = row * 3 + column;
-            return boxes[ix].Rect;
+            return boxes[row * 3 + column].Rect;
         }
 
         private GUIContent BoxContent(BoardPosition position)
         {
-            var state = session.GetHouseState(position);
-            switch (state)
+            switch (session.GetHouseState(position))
             {
                 case GameSession.HouseState.Empty:
                     {
@@ -199,11 +196,8 @@ namespace TicTacToe
                 for (int j = 0; j < 3; j++)
                 {
                     var position = new BoardPosition(i, j);
-                    var rect = BoxRect(i, j);
-                    var content = BoxContent(position);
-                    var style = skin.label;
 
-                    if (GUI.Button(rect, content, style))
+                    if (GUI.Button(BoxRect(i, j), BoxContent(position), skin.label))
                     {
                         session.MarkToCurrentPlayer(position);
                     }
